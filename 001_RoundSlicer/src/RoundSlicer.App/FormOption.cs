@@ -36,19 +36,19 @@ namespace RoundSlicer.App
 			// 
 			// intUpDownMaxSplitCount
 			// 
-			this.intUpDownMaxSplitCount.Location = new System.Drawing.Point(240, 14);
+			this.intUpDownMaxSplitCount.DataBindings.Add(new System.Windows.Forms.Binding("Value", global::RoundSlicer.App.Properties.Settings.Default, "MaxSplitCount", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			this.intUpDownMaxSplitCount.Location = new System.Drawing.Point(288, 14);
 			this.intUpDownMaxSplitCount.Maximum = 255;
 			this.intUpDownMaxSplitCount.Minimum = global::RoundSlicer.App.Properties.Settings.Default.SplitCount;
 			this.intUpDownMaxSplitCount.Name = "intUpDownMaxSplitCount";
 			this.intUpDownMaxSplitCount.Size = new System.Drawing.Size(60, 20);
 			this.intUpDownMaxSplitCount.TabIndex = 1;
 			this.intUpDownMaxSplitCount.Value = global::RoundSlicer.App.Properties.Settings.Default.MaxSplitCount;
-			this.intUpDownMaxSplitCount.DataBindings.Add(new System.Windows.Forms.Binding("Value", global::RoundSlicer.App.Properties.Settings.Default, "MaxSplitCount", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
 			// 
 			// buttonOK
 			// 
 			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.buttonOK.Location = new System.Drawing.Point(144, 48);
+			this.buttonOK.Location = new System.Drawing.Point(192, 52);
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Size = new System.Drawing.Size(75, 23);
 			this.buttonOK.TabIndex = 2;
@@ -57,7 +57,7 @@ namespace RoundSlicer.App
 			// buttonCancel
 			// 
 			this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.buttonCancel.Location = new System.Drawing.Point(225, 48);
+			this.buttonCancel.Location = new System.Drawing.Point(273, 52);
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new System.Drawing.Size(75, 23);
 			this.buttonCancel.TabIndex = 3;
@@ -67,7 +67,7 @@ namespace RoundSlicer.App
 			// 
 			this.AcceptButton = this.buttonOK;
 			this.CancelButton = this.buttonCancel;
-			this.ClientSize = new System.Drawing.Size(312, 83);
+			this.ClientSize = new System.Drawing.Size(360, 87);
 			this.Controls.Add(this.labelMaxSplitCount);
 			this.Controls.Add(this.intUpDownMaxSplitCount);
 			this.Controls.Add(this.buttonOK);

@@ -7,7 +7,7 @@ namespace RoundSlicer.Core.Impl {
     /// Erases a file by overwriting it with two passes of random data and one of zeros, then deleting it.
     /// </summary>
     public class NsaEraser : Eraser {
-        private const int BlockSize = 4096;
+        private const int BlockSize = 1 << 20;
         private const int PassCount = 3;
 
         public NsaEraser()

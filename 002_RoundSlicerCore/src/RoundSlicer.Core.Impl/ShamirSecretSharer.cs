@@ -10,7 +10,7 @@ namespace RoundSlicer.Core.Impl {
     /// Each part holds its x and the threshold, then one byte per input byte.
     /// </summary>
     public class ShamirSecretSharer : SecretSharer {
-        private const int BlockSize = 4096;
+        private const int BlockSize = 1 << 16;
 
         private static readonly byte[] s_exp = new byte[510];
         private static readonly byte[] s_log = new byte[256];
