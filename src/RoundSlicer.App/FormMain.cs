@@ -757,21 +757,21 @@ namespace RoundSlicer.App
 
 			var args = (string[])e.Argument;
 			var outDir = args[0];
-			var inMPath = args[1];
+			var inPath = args[1];
 
 			var outPaths = new List<string>();
 			for (int i = 0; i < Properties.Settings.Default.SplitCount; i++)
 			{
-				outPaths.Add(Path.Combine(outDir, string.Format("{0}_{1}.part", Path.GetFileName(inMPath), i + 1)));
+				outPaths.Add(Path.Combine(outDir, string.Format("{0}_{1}.part", Path.GetFileName(inPath), i + 1)));
 			}
 
-			m_secretSharer.Split(outPaths, inMPath, Properties.Settings.Default.Threshold);
+			m_secretSharer.Split(outPaths, inPath, Properties.Settings.Default.Threshold);
 			backgroundWorkerSplit.ReportProgress(0, Properties.Resources.Message_SplitComplete);
 
 			if (Properties.Settings.Default.EraseAfterSplit)
 			{
 				backgroundWorkerSplit.ReportProgress(0, Properties.Resources.Message_Erasing);
-				m_eraser.Erase(inMPath);
+				m_eraser.Erase(inPath);
 				backgroundWorkerSplit.ReportProgress(0, Properties.Resources.Message_EraseComplete);
 			}
 		}
